@@ -1,0 +1,113 @@
+using System;
+using System.Web;
+using MethodExtensions;
+using System.Drawing;
+using System.IO;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+
+namespace Utils
+{
+    /// <summary>
+    /// This class contains methods for imaging-processing to manage such image content.
+    /// </summary>
+    public class Imaging
+    {
+        /// <summary>
+        /// This method resizes an image based on a width and a flag HeightIsSame. If the flag is set to false, than the image produced by this function will be equal to the width and height in propotion to the original image. If set true, the image will be equal to the width set in the constructor and height as the same as the width.
+        /// </summary>
+        /// <param name="Width"></param>
+        /// <param name="picture"></param>
+        /// <param name="origFilename"></param>
+        /// <param name="mappedTempFolder"></param>
+        /// <param name="HeightIsSame"></param>
+        /// <returns>Byte[] original image resized</returns>
+        public static byte[] ResizeImageWithAspect(int Width, byte[] picture, string origFilename, string mappedTempFolder, bool HeightIsSame)
+        {
+
+            //write the file to a temporary location
+            string extension = Path.GetExtension(origFilename);
+            string tFilename = Guid.NewGuid().ToString();
+            string ImagePath = mappedTempFolder.SlashRight() + tFilename + extension;
+            FileStream imgpetakeFile = new FileStream(ImagePath, FileMode.Create);
+
+            imgpetakeFile.Write(picture, 0, picture.Length);
+            imgpetakeFile.Flush();
+            imgpetakeFile.Close();
+            imgpetakeFile.Dispose();
+
+
+            Image OrignalImg = Image.FromFile(ImagePath);
+            int thumbnailWidth = Width;
+
+            //set the thumbnail height propotional to the thumbnail width
+            float AR = (float)Width / (float)OrignalImg.Width;
+            int thumbnailHeight = Convert.ToInt32(OrignalImg.Height * AR);
+            int thumbnailHeight2 = thumbnailHeight;
+            if (HeightIsSame) thumbnailHeight2 = Width;
+            
+            //create a blank Bitmap of thumbnail Width & Height
+            Bitmap XThumbImage = new System.Drawing.Bitmap(thumbnailWidth, thumbnailHeight2);
+            Graphics XGraphicImage = Graphics.FromImage(XThumbImage);
+            XGraphicImage.CompositingQuality = CompositingQuality.HighQuality;
+
+            XGraphicImage.SmoothingMode = SmoothingMode.HighQuality;
+            XGraphicImage.InterpolationMode = InterpolationMode.HighQualityBicubic;
+            //Width & Height of the destination High Resolution Image
+            Rectangle myDestCoordinate = new Rectangle(0, 0, thumbnailWidth, thumbnailHeight);
+            //Draw the High Resolution Sized image to the exact region of 
+            // the previously created blank bitmap( Thumbnail Image)
+            if (!HeightIsSame)
+            {
+                XGraphicImage.FillRectangle(System.Drawing.Brushes.White, myDestCoordinate);
+                XGraphicImage.DrawImage(OrignalImg, myDestCoordinate);
+            }
+            else
+            {
+                XGraphicImage.FillRectangle(System.Drawing.Brushes.White, new Rectangle(0, 0, thumbnailWidth, thumbnailHeight2));
+                XGraphicImage.DrawImage(OrignalImg, myDestCoordinate);
+            }
+
+            //Create Thumbnail in the Destination folder
+            string ThumbImagePath = mappedTempFolder.SlashRight() + Guid.NewGuid().ToString() + ".jpg";
+            XThumbImage.Save(ThumbImagePath, System.Drawing.Imaging.ImageFormat.Jpeg);
+            XGraphicImage.Flush();
+            XGraphicImage.Dispose();
+            OrignalImg.Dispose();
+            XThumbImage.Dispose();
+
+
+            //now return the resized image content back
+            imgpetakeFile = new FileStream(ThumbImagePath, FileMode.Open);
+            byte[] ReturendBytes = new byte[imgpetakeFile.Length];
+            imgpetakeFile.Read(ReturendBytes, 0, ReturendBytes.Length);
+            imgpetakeFile.Flush();
+            imgpetakeFile.Close();
+            imgpetakeFile.Dispose();
+
+            //cleanup
+            try
+            {
+                File.Delete(ImagePath);
+                File.Delete(ThumbImagePath);
+            }
+            catch { }
+
+
+            return ReturendBytes;
+        }
+        /// <summary>
+        /// This method is used to test if a given file name has an image file extension or not. Accepted formats include PNG, GIF, JPEG, JPG.
+        /// </summary>
+        /// <param name="filename"></param>
+        /// <returns></returns>
+        public static bool IsImageExtension(string filename)
+        {
+            string extension = Path.GetExtension(filename).ToLower();
+            if (extension == ".jpg" || extension == ".jpeg" || extension == ".png" || extension == ".gif")
+                return true;
+            else
+                return false;
+        }
+    }
+}
