@@ -1,0 +1,107 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Web;
+using System.Web.Hosting;
+
+namespace ZAdmin.Tests
+{
+    /// <summary>Runs a test inside an ASP.NET application made over a copy of web/, as the host makes it.</summary>
+    public class Host : MarshalByRefObject
+    {
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public string Run(string type, string method)
+        {
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Default.aspx", "", new StringWriter()));
+            try
+            {
+                Type test = Type.GetType(type, true);
+                test.GetMethod(method).Invoke(Activator.CreateInstance(test), null);
+                return null;
+            }
+            catch (TargetInvocationException e)
+            {
+                return e.InnerException.ToString();
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+    }
+
+    public static class Site
+    {
+        private static Host host;
+
+        /// <summary>Outside the application, runs the calling test in it and returns true; inside, returns false.</summary>
+        public static bool Outside(object test, [CallerMemberName] string method = null)
+        {
+            if (HostingEnvironment.IsHosted)
+            {
+                return false;
+            }
+            if (host == null)
+            {
+                host = Start();
+            }
+            string error = host.Run(test.GetType().AssemblyQualifiedName, method);
+            if (error != null)
+            {
+                throw new Xunit.Sdk.XunitException(error);
+            }
+            return true;
+        }
+
+        private static Host Start()
+        {
+            string web = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(web, "web", "web.config")))
+            {
+                web = Path.GetDirectoryName(web.TrimEnd('/'));
+            }
+            string root = Path.Combine(Path.GetTempPath(), "zadmin-site-" + Guid.NewGuid().ToString("N"));
+            Copy(Path.Combine(web, "web"), root);
+            foreach (string dll in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            {
+                File.Copy(dll, Path.Combine(root, "bin", Path.GetFileName(dll)), true);
+            }
+            return (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", root);
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string dir in Directory.GetDirectories(from))
+            {
+                Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+            }
+        }
+
+        /// <summary>A new database made from App_Data/Database.sql by Installer's batch runner; SqlInvoker then uses it.</summary>
+        public static string NewDatabase()
+        {
+            string connection = Environment.GetEnvironmentVariable("ZADMIN_TEST_SQL") + ";Initial Catalog=t" + Guid.NewGuid().ToString("N");
+            Schema.Create(connection);
+            File.WriteAllText(HttpContext.Current.Server.MapPath("~/App_Data/cnnstring.config"), connection);
+            return connection;
+        }
+
+        private class Schema : Installer
+        {
+            public static void Create(string connection)
+            {
+                ExecuteNonQueryBatch(connection, File.ReadAllText(HttpContext.Current.Server.MapPath("~/App_Data/Database.sql")));
+            }
+        }
+    }
+}
