@@ -23,6 +23,8 @@
             return;
         }
         Installer.InstallZadmin(ConnectionString.Text, Username.Text, Utils.Security.GetMD5(Password.Text), FirstName.Text, LastName.Text);
+        // the new web.config takes effect when the application restarts
+        HttpRuntime.UnloadAppDomain();
         Response.Redirect("Default.aspx");
     }
 </script>
@@ -30,6 +32,7 @@
 <head><title>Z-Admin</title></head>
 <body>
 <form runat="server">
+    <asp:ScriptManager runat="server" />
     <asp:Panel ID="InstallForm" runat="server">
         <h1>Install Z-Admin</h1>
         <p>Connection string <asp:TextBox ID="ConnectionString" runat="server" Columns="80" /></p>
