@@ -28,7 +28,6 @@ test)
     build
     dotnet build tests/ZAdmin.Tests/ZAdmin.Tests.csproj -c Release -nologo -v q
     sql_server 14330 "$RUN/sql"
-    mkdir -p "$RUN/mail"
     /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:25 -c aiosmtpd.handlers.Mailbox "$RUN/mail" > "$RUN/smtp.log" 2>&1 &
     wait_port 25
     RUNNER=$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe

@@ -4,6 +4,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
 
 namespace ZAdmin.Tests
 {
@@ -37,6 +39,35 @@ namespace ZAdmin.Tests
 
     public static class Site
     {
+        private class ScriptPage : Page
+        {
+            public Action<Page> OnLoadDo;
+
+            protected override void OnInit(EventArgs e)
+            {
+                base.OnInit(e);
+                var form = new HtmlForm();
+                form.Controls.Add(new ScriptManager());
+                Controls.Add(form);
+            }
+
+            protected override void OnLoad(EventArgs e)
+            {
+                base.OnLoad(e);
+                OnLoadDo(this);
+            }
+        }
+
+        /// <summary>Runs a page with a form and a ScriptManager through its life cycle; onLoad runs at its Load; gives the HTML.</summary>
+        public static string RenderPage(string page, string query, Action<Page> onLoad)
+        {
+            var output = new StringWriter();
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(page, query, output));
+            new ScriptPage { OnLoadDo = onLoad }.ProcessRequest(HttpContext.Current);
+            HttpContext.Current.Response.Flush();
+            return output.ToString();
+        }
+
         private static Host host;
 
         /// <summary>Outside the application, runs the calling test in it and returns true; inside, returns false.</summary>
