@@ -12,11 +12,6 @@ namespace ZAdmin.Tests
             Articles.AddArticle(1, title, date, "", "", text, "", "", "", "", "", "", "", "", "", "", author, alias, published, "summary", true, true, true, true, "More", "heading");
         }
 
-        private static object[] Column(DataTable table, string name)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => r[name]).ToArray();
-        }
-
         [Fact]
         public void Articles_are_added_changed_read_and_deleted()
         {
@@ -26,7 +21,7 @@ namespace ZAdmin.Tests
             Add("First", new DateTime(2026, 1, 1), "Ann", "", true);
             Add("Second", new DateTime(2026, 2, 1), "Bob", "", true);
             DataTable all = Articles.GetArticles(false);
-            Assert.Equal(new object[] { "Second", "First" }, Column(all, "title"));
+            Assert.Equal(new object[] { "Second", "First" }, Site.Column(all, "title"));
             int id = (int)all.Rows[1]["ID"];
 
             Articles.UpdateArticle(id, 1, "First & best", new DateTime(2026, 3, 1), "t.png", "i.png", "new text", "k1", "", "", "", "", "v1", "", "", "", "", "Ann", "", true, "new summary", false, true, false, true, "Read on", "news");
@@ -35,13 +30,13 @@ namespace ZAdmin.Tests
             Assert.Equal(new DateTime(2026, 3, 1), row["date"]);
             Assert.Equal(false, row["show_author"]);
             Assert.Equal("First &amp; best", Articles.GetArticleTitle(id));
-            Assert.Equal(new object[] { "First & best", "Second" }, Column(Articles.GetArticlesForColumn(1, true), "title"));
-            Assert.Equal(new object[] { "Second" }, Column(Articles.GetArticles("author='Bob'", "title"), "title"));
+            Assert.Equal(new object[] { "First & best", "Second" }, Site.Column(Articles.GetArticlesForColumn(1, true), "title"));
+            Assert.Equal(new object[] { "Second" }, Site.Column(Articles.GetArticles("author='Bob'", "title"), "title"));
 
             Articles.UpdateArticleReadCount(id);
             Assert.Equal(1, Articles.GetArticleByID(id, true).Rows[0]["read_count"]);
             Articles.DeleteArticle(id);
-            Assert.Equal(new object[] { "Second" }, Column(Articles.GetArticles(false), "title"));
+            Assert.Equal(new object[] { "Second" }, Site.Column(Articles.GetArticles(false), "title"));
         }
 
         [Fact]
@@ -54,19 +49,19 @@ namespace ZAdmin.Tests
             Add("Hidden", new DateTime(2026, 2, 1), "Bob", "Bobby", false);
             Add("Read", new DateTime(2026, 3, 1), "Cy", "", true);
 
-            Assert.Equal(new object[] { "Read", "Hidden", "Shown" }, Column(Articles.GetArticles(false), "title"));
-            Assert.Equal(new object[] { "Cy", "Bobby", "Ann" }, Column(Articles.GetArticles(false), "display_author"));
-            Assert.Equal(new object[] { "Read", "Shown" }, Column(Articles.GetArticles(true), "title"));
+            Assert.Equal(new object[] { "Read", "Hidden", "Shown" }, Site.Column(Articles.GetArticles(false), "title"));
+            Assert.Equal(new object[] { "Cy", "Bobby", "Ann" }, Site.Column(Articles.GetArticles(false), "display_author"));
+            Assert.Equal(new object[] { "Read", "Shown" }, Site.Column(Articles.GetArticles(true), "title"));
             Assert.Empty(Articles.GetArticleByID((int)Articles.GetArticles(false).Rows[1]["ID"], true).Rows);
 
-            Assert.Equal(new object[] { "Shown" }, Column(Articles.SearchArticles(" %50%% "), "title"));
+            Assert.Equal(new object[] { "Shown" }, Site.Column(Articles.SearchArticles(" %50%% "), "title"));
             Assert.Equal("General", Articles.SearchArticles("50").Rows[0]["Description"]);
 
             int read = (int)Articles.GetArticles(false).Rows[0]["ID"];
             Articles.UpdateArticleReadCount(read);
             Articles.UpdateArticleReadCount(read);
             DataTable popular = Articles.GetPopularArticles(2);
-            Assert.Equal(new object[] { "Read", "Shown" }, Column(popular, "title"));
+            Assert.Equal(new object[] { "Read", "Shown" }, Site.Column(popular, "title"));
             Assert.Equal("General", popular.Rows[0]["Header"]);
 
             Assert.Equal("", Articles.GetArticleTitle(999));

@@ -6,11 +6,6 @@ namespace ZAdmin.Tests
 {
     public class PagesTests
     {
-        private static object[] Column(DataTable table, string name)
-        {
-            return table.Rows.Cast<DataRow>().Select(r => r[name]).ToArray();
-        }
-
         [Fact]
         public void Pages_are_added_updated_ordered_and_deleted()
         {
@@ -21,7 +16,7 @@ namespace ZAdmin.Tests
             Pages.AddPage("local", "Local", "<p>local</p>", 1, "Local news", "page", "news", false, 2, true, "http://example.com");
             Pages.AddPage("sports", "Sports", "<p>sports</p>", 2, "Sports news", "wide");
             Pages.SetParentToEmpty("sports");
-            Assert.Equal(new object[] { "news", "home", "sports", "local" }, Column(Pages.GetPages(), "page_id"));
+            Assert.Equal(new object[] { "news", "home", "sports", "local" }, Site.Column(Pages.GetPages(), "page_id"));
 
             Pages.UpdatePage("news", "stories", "Stories", "<p>stories</p>", "All stories", "wide", "", false, 1, false, "");
             Assert.Equal("stories", Pages.GetPageByID("local").Rows[0]["parent"]);
@@ -31,7 +26,7 @@ namespace ZAdmin.Tests
             Pages.UpdatePage("sports", "sport", "Sport", "<p>sport</p>", "Sport news", "page");
             Assert.Equal("Sport", Pages.GetPageByID("sport").Rows[0]["title"]);
             Pages.ChangePageOrder("home", 0);
-            Assert.Equal(new object[] { "home", "stories", "sport", "local" }, Column(Pages.GetPages(), "page_id"));
+            Assert.Equal(new object[] { "home", "stories", "sport", "local" }, Site.Column(Pages.GetPages(), "page_id"));
             Pages.DeletePage("sport");
             Assert.Empty(Pages.GetPageByID("sport").Rows);
             Pages.DeleteAllPages();
@@ -45,13 +40,13 @@ namespace ZAdmin.Tests
             Site.NewDatabase();
             CustomPages.AddPage("contact", "Contact", "<p>c</p>", 2, "main", true, "page", 0);
             CustomPages.AddPage("about", "About", "<p>a</p>", 1, "main", true, "page", 0);
-            Assert.Equal(new object[] { "about", "contact" }, Column(CustomPages.GetPages(), "alias"));
+            Assert.Equal(new object[] { "about", "contact" }, Site.Column(CustomPages.GetPages(), "alias"));
             int id = CustomPages.GetPageID("contact");
             CustomPages.UpdatePage(id, "contact-us", "Contact us", "<p>cu</p>", 3, "footer", false, "wide", 2);
             DataRow row = CustomPages.GetPageByID(id).Rows[0];
             Assert.Equal(new object[] { "contact-us", "Contact us", "footer", false, 2 }, new[] { row["alias"], row["title"], row["group_name"], row["show_title"], row["permission"] });
             CustomPages.ChangePageOrder(id, 0);
-            Assert.Equal(new object[] { "contact-us", "about" }, Column(CustomPages.GetPages(), "alias"));
+            Assert.Equal(new object[] { "contact-us", "about" }, Site.Column(CustomPages.GetPages(), "alias"));
             CustomPages.DeletePage(id);
             Assert.Equal(0, CustomPages.GetPageID("contact-us"));
         }
@@ -63,7 +58,7 @@ namespace ZAdmin.Tests
             Site.NewDatabase();
             ArticlesList.AddList("Front", "1,2", 1, 2, 2, 3, "date", true, true, true, true, true, true, false, "Hits", true, "More");
             ArticlesList.AddList("Archive", "3", 0, 0, 1, 10, "title", false, false, false, false, false, false, true, "Reads", false, "");
-            Assert.Equal(new object[] { "Archive", "Front" }, Column(ArticlesList.GetArticlesLists(), "name"));
+            Assert.Equal(new object[] { "Archive", "Front" }, Site.Column(ArticlesList.GetArticlesLists(), "name"));
             int id = (int)ArticlesList.GetArticlesListByName("Front")["id"];
             ArticlesList.SaveList(id, "Home", "2", 2, 4, 1, 5, "title", false, true, false, true, false, true, true, "Views", false, "Next");
             DataRow row = ArticlesList.GetArticlesListByID(id);

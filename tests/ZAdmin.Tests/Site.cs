@@ -1,4 +1,6 @@
 using System;
+using System.Data;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -116,6 +118,12 @@ namespace ZAdmin.Tests
             {
                 Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
             }
+        }
+
+        /// <summary>The values of one column of a table, row by row.</summary>
+        public static object[] Column(DataTable table, string name)
+        {
+            return table.Rows.Cast<DataRow>().Select(r => r[name]).ToArray();
         }
 
         /// <summary>A new database made from App_Data/Database.sql by Installer's batch runner; SqlInvoker then uses it.</summary>
