@@ -1,7 +1,7 @@
 // SQL Server stand-in for ZAdmin: no registry serves SQL Server, so this small TCP server speaks as much of
 // the TDS protocol (7.4) as Mono's System.Data.SqlClient uses for this project, and hands each statement to
 // SQLite (Microsoft.Data.Sqlite), which does the real work, after rewriting the T-SQL forms SQLite lacks.
-// Each database named at login is one SQLite file in the data folder.
+// Each database named at login is one SQLite file in the data folder; text columns get the announced collation.
 // Usage: dotnet run -- [port (1433)] [data folder (a temp folder)]
 using System;
 using System.Collections.Generic;
@@ -155,6 +155,7 @@ class Session
         if (database.Length == 0) database = "master";
         db = new SqliteConnection("Data Source=" + Path.Combine(Program.DataFolder, Path.GetFileName(database) + ".db"));
         db.Open();
+        db.CreateCollation(Dialect.TextCollation, Dialect.CompareText);
 
         var t = new Tokens();
         var env = new Tokens();
@@ -300,6 +301,15 @@ static class Dialect
     static readonly Regex Using = new Regex(@"(?<![\w@\[""])using\b", RegexOptions.IgnoreCase);
     static readonly Regex Max = new Regex(@"\(\s*max\s*\)", RegexOptions.IgnoreCase);
     static readonly Regex Top = new Regex(@"\bSELECT\s+TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
+    static readonly Regex TextColumn = new Regex(@"(?<=[(,]\s*(\[[^\]]*\]|\w+)\s+)\[?(n?(var)?char|n?text)\b\]?(\s*\(\s*\d+\s*\))?", RegexOptions.IgnoreCase);
+
+    /// <summary>The collation the stand-in announces, SQL_Latin1_General_CP1_CI_AS: text compares without regard to case or trailing blanks.</summary>
+    public const string TextCollation = "SQL_Latin1_General_CP1_CI_AS";
+
+    public static int CompareText(string x, string y)
+    {
+        return string.Compare(x.TrimEnd(' '), y.TrimEnd(' '), CultureInfo.InvariantCulture, CompareOptions.IgnoreCase);
+    }
 
     public static string ToSqlite(string sql)
     {
@@ -324,6 +334,7 @@ static class Dialect
         code = Identity.Replace(code, "INTEGER PRIMARY KEY AUTOINCREMENT");
         code = Parameter.Replace(code, m => m.Value.ToLowerInvariant());
         code = Max.Replace(code, "");
+        code = TextColumn.Replace(code, m => m.Value + " COLLATE " + TextCollation);
         return Using.Replace(code, "[using]");
     }
 }
