@@ -15,7 +15,7 @@ namespace ZAdmin
         public static DataTable GetArticles(bool checkIfPublished)
         {
             string wClause = (checkIfPublished ? " WHERE published=1 " : String.Empty);
-            return SqlInvoker.ExecuteReader("SELECT *, CAST (case when author_alias='' then author else author_alias end as varchar) as display_author FROM Articles " + wClause + " ORDER BY date DESC");
+            return SqlInvoker.ExecuteReader("SELECT *, CAST (case when author_alias='' then author else author_alias end as varchar(100)) as display_author FROM Articles " + wClause + " ORDER BY date DESC");
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace ZAdmin
         /// <returns></returns>
         public static DataTable GetArticles(string whereClause, string orderBy)
         {
-            return SqlInvoker.ExecuteReader("SELECT *, CAST (case when author_alias='' then author else author_alias end as varchar) as display_author FROM Articles WHERE " + whereClause + " ORDER BY " + orderBy);
+            return SqlInvoker.ExecuteReader("SELECT *, CAST (case when author_alias='' then author else author_alias end as varchar(100)) as display_author FROM Articles WHERE " + whereClause + " ORDER BY " + orderBy);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace ZAdmin
             using (System.Data.SqlClient.SqlConnection connection = new System.Data.SqlClient.SqlConnection(connectionString))
             {
                 connection.Open();
-                System.Text.RegularExpressions.Regex commandSplitter = new System.Text.RegularExpressions.Regex(@"^(\s|\t)*go(\s\t)?.*", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Multiline);
+                System.Text.RegularExpressions.Regex commandSplitter = new System.Text.RegularExpressions.Regex(@"^(\s|\t)*go\b.*", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Multiline);
                 //split each batch
                 foreach (string sqlCommandBatch in commandSplitter.Split(sqlStatements))
                 {
@@ -99,8 +99,6 @@ namespace ZAdmin
             //encryption keys
             appSettings.Settings["EncryptionPassPhrase"].Value = Guid.NewGuid().ToString().Replace("-", "").Trim().ToLower();
             appSettings.Settings["EncryptionSaltKey"].Value = Guid.NewGuid().ToString().Replace("-", "").Trim().ToLower();
-
-            configuration.Save(ConfigurationSaveMode.Full);
 
             //create database from scratch
             string command = System.IO.File.ReadAllText(System.Web.HttpContext.Current.Server.MapPath("~/App_Data/Database.sql"));
@@ -290,6 +288,9 @@ namespace ZAdmin
                 ArticlesList.AddList(parts[0].Trim(), parts[1].Trim(), parts[2].Trim().ToInt32(), parts[3].Trim().ToInt32(), parts[4].Trim().ToInt32(), parts[5].Trim().ToInt32(), parts[6].Trim(), parts[7].Trim().NullToTrueValue(), parts[16].Trim().NullToTrueValue(), parts[8].Trim().NullToTrueValue(), parts[9].Trim().NullToTrueValue(), parts[10].Trim().NullToTrueValue(), parts[11].Trim().NullToTrueValue(), parts[12].Trim().NullToTrueValue(), parts[13].Trim(), parts[14].Trim().NullToTrueValue(), parts[15].Trim());
 
             }
+
+            //the install is done: save the configuration that tells the app so
+            configuration.Save(ConfigurationSaveMode.Full);
         }
 
     }

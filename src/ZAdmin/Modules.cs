@@ -22,6 +22,7 @@ namespace ZAdmin
             string paramStr = "@name, @description, @filename, @properties, @id";
 
             SqlInvoker.ExecuteNonQuery(sqlStatement, paramStr, new object[] {name, description, filename, properties, id});
+            HttpContext.Current.Application.Remove("AppModules");
         }
 
         public static void AddModule(string name, string description, string filename, string properties)
@@ -29,6 +30,7 @@ namespace ZAdmin
             SqlInvoker.ExecuteNonQuery(
                 "INSERT INTO Modules (name, description, filename, properties) VALUES (@name, @description, @filename, @properties)",
                 "@name, @description, @filename, @properties", new object[] {name, description, filename, properties});
+            HttpContext.Current.Application.Remove("AppModules");
         }
 
         public static Control GetCompiledControl(string customControlName, Page pageRef)
@@ -96,6 +98,7 @@ namespace ZAdmin
         public static void DeleteModule(int id)
         {
             SqlInvoker.ExecuteNonQuery("DELETE FROM Modules WHERE id=@id", "@id", id);
+            HttpContext.Current.Application.Remove("AppModules");
         }
 
         public static string[] GetASCXFiles()

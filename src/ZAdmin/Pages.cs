@@ -35,6 +35,9 @@ namespace ZAdmin
         /// <param name="template">The template.</param>
         public static void UpdatePage(string page_id, string new_page_id, string title, string text, string longTitle, string template)
         {
+            // Point the child pages of the old Page ID to the new Page ID.
+            SqlInvoker.ExecuteNonQuery("UPDATE Pages SET parent=@parent WHERE parent=@old_parent", "@parent, @old_parent", new_page_id, page_id);
+
             SqlInvoker.ExecuteNonQuery("update Pages set [title]=@title, [text]=@text, [page_id]=@page_id, [long_title]=@long_title, [template]=@template where [page_id]=@page_idold", "@title, @text, @page_id, @long_title, @template, @page_idold", title, text, new_page_id, longTitle, template, page_id);
         }
 

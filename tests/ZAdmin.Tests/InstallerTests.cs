@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
 using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Web;
 using System.Web.Configuration;
 using DataUtils;
 using Xunit;
@@ -39,6 +42,15 @@ namespace ZAdmin.Tests
             var settings = WebConfigurationManager.OpenWebConfiguration("~").AppSettings.Settings;
             Assert.Equal("false", settings["RequireInstall"].Value);
             Assert.NotEqual("change-on-install", settings["EncryptionPassPhrase"].Value);
+        }
+
+        [Fact]
+        public void InstallZadmin_that_cannot_create_the_database_leaves_the_configuration_as_it_was()
+        {
+            if (Site.Outside(this)) return;
+            string webConfig = HttpContext.Current.Server.MapPath("~/web.config"), before = File.ReadAllText(webConfig);
+            Assert.ThrowsAny<SqlException>(() => Installer.InstallZadmin("Data Source=localhost,1;User ID=sa;Password=test;Connect Timeout=5", "admin", "secret", "Ada", "Lovelace"));
+            Assert.Equal(before, File.ReadAllText(webConfig));
         }
 
         [Fact]

@@ -27,6 +27,8 @@ namespace ZAdmin.Tests
             Assert.Equal("Sport", Pages.GetPageByID("sport").Rows[0]["title"]);
             Pages.ChangePageOrder("home", 0);
             Assert.Equal(new object[] { "home", "stories", "sport", "local" }, Site.Column(Pages.GetPages(), "page_id"));
+            Pages.UpdatePage("stories", "news", "News", "<p>news</p>", "All news", "page");
+            Assert.Equal("news", Pages.GetPageByID("local").Rows[0]["parent"]);
             Pages.DeletePage("sport");
             Assert.Empty(Pages.GetPageByID("sport").Rows);
             Pages.DeleteAllPages();

@@ -79,6 +79,7 @@ namespace ZAdmin.Tests
             File.WriteAllText(HttpContext.Current.Server.MapPath("~/Widgets/custom/Greeting.ascx"),
                 "<%@ Control Language=\"C#\" %><script runat=\"server\">public string Name { get; set; } public int Times { get; set; }</script>" +
                 "<%= string.Join(\"-\", System.Linq.Enumerable.Repeat(\"Hello \" + Name, Times)) %>");
+            Site.RenderPage("Default.aspx", "", p => Modules.GetCompiledControl("greet", p));
             Modules.AddModule("greet", "Greets", "Greeting", "Name\u0001Ann\u0002Times\u00012");
             Modules.AddModule("broken", "No such file", "Missing", "");
             Modules.AddModule("old", "", "Old", "");
@@ -89,7 +90,6 @@ namespace ZAdmin.Tests
             Assert.Equal(2, Modules.GetModules().Rows.Count);
             Assert.Contains("Greeting", Modules.GetASCXFiles());
 
-            HttpContext.Current.Application["AppModules"] = null;
             string html = Site.RenderPage("Default.aspx", "", p =>
             {
                 p.Form.Controls.Add(Modules.GetCompiledControl("greet", p));
