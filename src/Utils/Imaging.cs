@@ -37,7 +37,16 @@ namespace Utils
             imgpetakeFile.Dispose();
 
 
-            Image OrignalImg = Image.FromFile(ImagePath);
+            Image OrignalImg;
+            try
+            {
+                OrignalImg = Image.FromFile(ImagePath);
+            }
+            catch
+            {
+                File.Delete(ImagePath);
+                throw;
+            }
             int thumbnailWidth = Width;
 
             //set the thumbnail height propotional to the thumbnail width

@@ -39,14 +39,19 @@ namespace Utils
                 if (smtpClient != null)
                 {
                     client = new SmtpClient(smtpClient);
-                    client.Credentials = new NetworkCredential(username, password);
+                    if (username != null && password != null)
+                        client.Credentials = new NetworkCredential(username, password);
                 }
                 else
                 {
                     client = new SmtpClient();
                 }
 
-                client.Send(mail);
+                using (mail)
+                using (client)
+                {
+                    client.Send(mail);
+                }
 
                 return true;
             }
