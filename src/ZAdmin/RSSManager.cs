@@ -32,12 +32,12 @@ namespace ZAdmin
         {
             string paramStr = "@name, @url, @maxitems";
 
-            string preaparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
+            string preparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
 
             paramStr = paramStr + ", @id";
 
             string sqlStatement = "UPDATE [Rss_Manager] SET " +
-                                  preaparedUpdate +
+                                  preparedUpdate +
                                   " WHERE id=@id";
 
             SqlInvoker.ExecuteNonQuery(sqlStatement, paramStr, new object[] {name, url, maxItems, id});

@@ -50,12 +50,12 @@ namespace ZAdmin
             string paramStr =
                 "@name, @username, @scrollbar, @tweets, @avatars, @timestamps, @hashtags, @shellbkgnd, @shelltext,@tweetbkgnd, @tweettext, @links, @width, @height, @autowidth, @tweet_type, @search,@title, @caption, @toptweets";
 
-            string preaparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
+            string preparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
 
             paramStr = paramStr + ", @id";
 
             string sqlStatement = "UPDATE [Tweets] SET " +
-                                  preaparedUpdate +
+                                  preparedUpdate +
                                   " WHERE ID=@ID";
 
             SqlInvoker.ExecuteNonQuery(sqlStatement, paramStr,

@@ -35,12 +35,12 @@ namespace ZAdmin
         {
             string paramStr = "@title, @url, @active, @order_ID, @description, @thumbnail";
 
-            string preaparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
+            string preparedUpdate = SqlGenerator.GenerateUpdateCommandPart(paramStr);
 
             paramStr = paramStr + ", @id";
 
             string sqlStatement = "UPDATE [Web_Links] SET " +
-                                  preaparedUpdate +
+                                  preparedUpdate +
                                   " WHERE ID=@ID";
 
             SqlInvoker.ExecuteNonQuery(sqlStatement, paramStr,
