@@ -29,18 +29,18 @@ namespace Utils
             string extension = Path.GetExtension(origFilename);
             string tFilename = Guid.NewGuid().ToString();
             string ImagePath = mappedTempFolder.SlashRight() + tFilename + extension;
-            FileStream imgpetakeFile = new FileStream(ImagePath, FileMode.Create);
+            FileStream fileStream = new FileStream(ImagePath, FileMode.Create);
 
-            imgpetakeFile.Write(picture, 0, picture.Length);
-            imgpetakeFile.Flush();
-            imgpetakeFile.Close();
-            imgpetakeFile.Dispose();
+            fileStream.Write(picture, 0, picture.Length);
+            fileStream.Flush();
+            fileStream.Close();
+            fileStream.Dispose();
 
 
-            Image OrignalImg;
+            Image originalImage;
             try
             {
-                OrignalImg = Image.FromFile(ImagePath);
+                originalImage = Image.FromFile(ImagePath);
             }
             catch
             {
@@ -50,13 +50,13 @@ namespace Utils
             int thumbnailWidth = Width;
 
             //set the thumbnail height propotional to the thumbnail width
-            float AR = (float)Width / (float)OrignalImg.Width;
-            int thumbnailHeight = Convert.ToInt32(OrignalImg.Height * AR);
-            int thumbnailHeight2 = thumbnailHeight;
-            if (HeightIsSame) thumbnailHeight2 = Width;
+            float AR = (float)Width / originalImage.Width;
+            int thumbnailHeight = Convert.ToInt32(originalImage.Height * AR);
+            int bitmapHeight = thumbnailHeight;
+            if (HeightIsSame) bitmapHeight = Width;
             
             //create a blank Bitmap of thumbnail Width & Height
-            Bitmap XThumbImage = new System.Drawing.Bitmap(thumbnailWidth, thumbnailHeight2);
+            Bitmap XThumbImage = new System.Drawing.Bitmap(thumbnailWidth, bitmapHeight);
             Graphics XGraphicImage = Graphics.FromImage(XThumbImage);
             XGraphicImage.CompositingQuality = CompositingQuality.HighQuality;
 
@@ -69,12 +69,12 @@ namespace Utils
             if (!HeightIsSame)
             {
                 XGraphicImage.FillRectangle(System.Drawing.Brushes.White, myDestCoordinate);
-                XGraphicImage.DrawImage(OrignalImg, myDestCoordinate);
+                XGraphicImage.DrawImage(originalImage, myDestCoordinate);
             }
             else
             {
-                XGraphicImage.FillRectangle(System.Drawing.Brushes.White, new Rectangle(0, 0, thumbnailWidth, thumbnailHeight2));
-                XGraphicImage.DrawImage(OrignalImg, myDestCoordinate);
+                XGraphicImage.FillRectangle(System.Drawing.Brushes.White, new Rectangle(0, 0, thumbnailWidth, bitmapHeight));
+                XGraphicImage.DrawImage(originalImage, myDestCoordinate);
             }
 
             //Create Thumbnail in the Destination folder
@@ -82,17 +82,17 @@ namespace Utils
             XThumbImage.Save(ThumbImagePath, System.Drawing.Imaging.ImageFormat.Jpeg);
             XGraphicImage.Flush();
             XGraphicImage.Dispose();
-            OrignalImg.Dispose();
+            originalImage.Dispose();
             XThumbImage.Dispose();
 
 
             //now return the resized image content back
-            imgpetakeFile = new FileStream(ThumbImagePath, FileMode.Open);
-            byte[] ReturendBytes = new byte[imgpetakeFile.Length];
-            imgpetakeFile.Read(ReturendBytes, 0, ReturendBytes.Length);
-            imgpetakeFile.Flush();
-            imgpetakeFile.Close();
-            imgpetakeFile.Dispose();
+            fileStream = new FileStream(ThumbImagePath, FileMode.Open);
+            byte[] returnedBytes = new byte[fileStream.Length];
+            fileStream.Read(returnedBytes, 0, returnedBytes.Length);
+            fileStream.Flush();
+            fileStream.Close();
+            fileStream.Dispose();
 
             //cleanup
             try
@@ -103,7 +103,7 @@ namespace Utils
             catch { }
 
 
-            return ReturendBytes;
+            return returnedBytes;
         }
         /// <summary>
         /// This method is used to test if a given file name has an image file extension or not. Accepted formats include PNG, GIF, JPEG, JPG.
