@@ -18,14 +18,14 @@ namespace Utils
         public static void Alert(string message, Page reference)
         {
             //detect if its the Z-Admin Plugin
-            string message1 = "alert(\"{0}\");";
-            string toLower = HttpContext.Current.Request.Url.ToString().ToLower();
-            if (toLower.Contains("z-admin/default.aspx?m="))
+            string scriptFormat = "alert(\"{0}\");";
+            string url = HttpContext.Current.Request.Url.ToString().ToLower();
+            if (url.Contains("z-admin/default.aspx?m="))
             {
-                message1 = "$(\"<div><p>{0}</p></div>\").dialog({{autoOpen:true, modal:true, resizable:false, title:'Z-Admin message'}});";
+                scriptFormat = "$(\"<div><p>{0}</p></div>\").dialog({{autoOpen:true, modal:true, resizable:false, title:'Z-Admin message'}});";
             }
 
-            string script = string.Format(message1, message.Replace("\"", "'").Replace("\n", "\\n").Replace("\r", ""));
+            string script = string.Format(scriptFormat, message.Replace("\"", "'").Replace("\n", "\\n").Replace("\r", ""));
             ScriptManager.RegisterStartupScript(reference, reference.GetType(), "alert", script, true);
         }
 
@@ -45,9 +45,9 @@ namespace Utils
         /// <param name="urlToRedirect"></param>
         public static void AlertAndRedirect(string message, string urlToRedirect, Page reference)
         {
-            string message1 = "$(\"<div><p>{0}</p></div>\").dialog({{autoOpen:true, modal:true, resizable:false, title:'Z-Admin message', close:function(event,ui) {{{1}}} }});";
-            string script1 = "window.location.href='" + urlToRedirect.Trim() + "';";
-            string script = string.Format(message1, message.Replace("\"", "'").Replace("\n", "\\n").Replace("\r", ""), script1);
+            string scriptFormat = "$(\"<div><p>{0}</p></div>\").dialog({{autoOpen:true, modal:true, resizable:false, title:'Z-Admin message', close:function(event,ui) {{{1}}} }});";
+            string redirectScript = "window.location.href='" + urlToRedirect.Trim() + "';";
+            string script = string.Format(scriptFormat, message.Replace("\"", "'").Replace("\n", "\\n").Replace("\r", ""), redirectScript);
 
             ScriptManager.RegisterStartupScript(reference, reference.GetType(), "alert_redirect", script, true);
         }

@@ -44,13 +44,13 @@ namespace Utils
                 return sw.ToString();
 
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                var exception = exx.InnerException;
-                if (exception != null)
-                    return exx.Message + "\n\n(Inner exception):\n" + exx.InnerException.Message;
+                var innerException = ex.InnerException;
+                if (innerException != null)
+                    return ex.Message + "\n\n(Inner exception):\n" + innerException.Message;
                 else
-                    return exx.Message;
+                    return ex.Message;
 
             }
         }
