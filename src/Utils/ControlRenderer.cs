@@ -21,8 +21,7 @@ namespace Utils
             HtmlTextWriter writer = new HtmlTextWriter(stringWriter);
             control.RenderControl(writer);
 
-            string html = stringWriter.ToString();
-            return html;
+            return stringWriter.ToString();
         }
 
 

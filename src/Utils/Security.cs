@@ -32,7 +32,7 @@ namespace Utils
                     random.GetBytes(buffer);
                 }
                 while (buffer[0] >= limit);
-                builder.Append(source[buffer[0] % source.Length].ToString());
+                builder.Append(source[buffer[0] % source.Length]);
             }
             return builder.ToString();
         }
@@ -70,9 +70,7 @@ namespace Utils
             memoryStream.Close();
             cryptoStream.Close();
 
-            string cipherText = Convert.ToBase64String(cipherTextBytes);
-
-            return cipherText;
+            return Convert.ToBase64String(cipherTextBytes);
 
         }
 
@@ -115,9 +113,7 @@ namespace Utils
                 cryptoStream.Close();
 
 
-                string plainText = System.Text.Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
-
-                return plainText;
+                return System.Text.Encoding.UTF8.GetString(plainTextBytes, 0, decryptedByteCount);
             }
             catch
             {

@@ -260,7 +260,7 @@ namespace ZAdmin
             {
                 string[] parts = g.Split("\t".ToCharArray());
                 //	id	name
-                Galleries.AddGallery(parts[0].ToString().Trim(), parts[1].ToString().Trim());
+                Galleries.AddGallery(parts[0].Trim(), parts[1].Trim());
 
             }
 

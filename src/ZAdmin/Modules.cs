@@ -113,9 +113,7 @@ namespace ZAdmin
 
             foreach (string file in files)
             {
-                string mod = Path.GetFileNameWithoutExtension(file);
-
-                modules[i] = mod;
+                modules[i] = Path.GetFileNameWithoutExtension(file);
 
                 i++;
             }

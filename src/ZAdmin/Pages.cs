@@ -130,8 +130,7 @@ namespace ZAdmin
         /// <param name="page_id">The page_id.</param>
         public static void SetParentToEmpty(string page_id)
         {
-            string emptyParent = string.Empty;
-            SqlInvoker.ExecuteNonQuery("UPDATE Pages SET parent=@parent WHERE page_id=@page_id", "@parent, @page_id", emptyParent, page_id);
+            SqlInvoker.ExecuteNonQuery("UPDATE Pages SET parent=@parent WHERE page_id=@page_id", "@parent, @page_id", string.Empty, page_id);
         }
     }
 }
