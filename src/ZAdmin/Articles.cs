@@ -161,9 +161,9 @@ namespace ZAdmin
                 query = query.Remove(query.Length - 1);
             }
 
-            string whereClause = "select Articles.*, Columns.Description from Articles inner join Columns on Columns.id = Articles.column_id where text like (@q) or title like (@q)";
+            string sql = "select Articles.*, Columns.Description from Articles inner join Columns on Columns.id = Articles.column_id where text like (@q) or title like (@q)";
             query = "%" + query + "%";
-            return SqlInvoker.ExecuteReader(whereClause, false, "@q", query);
+            return SqlInvoker.ExecuteReader(sql, false, "@q", query);
         }
 
         /// <summary>

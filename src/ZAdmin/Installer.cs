@@ -107,12 +107,12 @@ namespace ZAdmin
 
             //create basic roles
             string roleLogins = "theme;pagelayout;home;pages;xmlcontent;polls;news;columns;articles;gallery;modules;downloadmanager;filemanager;configuration;css;email;roleslogins;userpage;comments;youtube;htmlsnippet;wrappers;randomimages;weblinks;tweets;rss;customitems;dynamictext;errorpages;maintenance;extenders;extender;webusers;articleslist;contacts;contactlist";
-            string sql = "INSERT INTO [User_Roles] (name, allow, can_delete) VALUES (@name, @allow, @can_delete)";
-            DataUtils.SqlInvoker.ExecuteNonQuery(sql, "@name, @allow, @can_delete", new object[] { "Administrator", roleLogins, false });
+            string roleSql = "INSERT INTO [User_Roles] (name, allow, can_delete) VALUES (@name, @allow, @can_delete)";
+            DataUtils.SqlInvoker.ExecuteNonQuery(roleSql, "@name, @allow, @can_delete", new object[] { "Administrator", roleLogins, false });
             int adminRoleID = DataUtils.SqlInvoker.ExecuteScalar("SELECT ID FROM [User_Roles] WHERE name = @name", "@name", new object[] { "Administrator" }).NullToZero();
             //create administrator login
-            string sql1 = "INSERT INTO [Users] (username, password, role, disabled, locked, first, last, avatar) VALUES (@username, @password, @role, @disabled, @locked, @first, @last, @avatar)";
-            DataUtils.SqlInvoker.ExecuteNonQuery(sql1, "@username, @password, @role, @disabled, @locked, @first, @last, @avatar", new object[] { adminUsername, adminPassword, adminRoleID, false, true, firstName, lastName, "" });
+            string userSql = "INSERT INTO [Users] (username, password, role, disabled, locked, first, last, avatar) VALUES (@username, @password, @role, @disabled, @locked, @first, @last, @avatar)";
+            DataUtils.SqlInvoker.ExecuteNonQuery(userSql, "@username, @password, @role, @disabled, @locked, @first, @last, @avatar", new object[] { adminUsername, adminPassword, adminRoleID, false, true, firstName, lastName, "" });
 
             //create configurationset
             Configuration.UpdateKey("startpage_title", "Welcome to z-admin CMS !", true);
